@@ -1,0 +1,15 @@
+using Melteria.Pacs.Web.Pages.Pacs.Shared;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.RazorPages;
+
+namespace Melteria.Pacs.Web.Pages.Pacs.AuditLogs.LocalUser
+{
+    [Authorize()]
+    public class IndexModel : PageModel
+    {
+        public void OnGet()
+        {
+        }
+    }
+}

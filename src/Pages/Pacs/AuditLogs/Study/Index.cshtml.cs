@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Melteria.Masterdata.Users;
+using Melteria.Pacs.Orthanc.Dtos;
+using Melteria.Pacs.Web.Pages.Pacs.Shared;
+using Melteria.Shared.Common;
+using Microsoft.AspNetCore.Authorization;
+
+namespace Melteria.Pacs.Web.Pages.Pacs.AuditLogs.Study
+{
+    [Authorize("AuditLogs.CanShowAuditLogs")]
+    public class IndexModel : PacsPageModel
+    {
+        public IReadOnlyList<BranchDto> BranchList { get; set; }
+
+        public IReadOnlyList<string> ModalityList { get; set; }
+
+        public IReadOnlyList<Melteria.Masterdata.PagedResultToSelectTwo.SelectTwoDto<System.Guid>> LocalUsers { get; set; }
+
+        public IBranchAppService BranchAppService => LazyServiceProvider.LazyGetRequiredService<IBranchAppService>();
+
+        public IStudyAppService StudyAppService => LazyServiceProvider.LazyGetRequiredService<IStudyAppService>();
+
+        public ILocalUserLookupAppService LocalUserLookupAppService => LazyServiceProvider.LazyGetRequiredService<ILocalUserLookupAppService>();
+
+        public async Task OnGetAsync()
+        {
+            var branchList = await BranchAppService.GetListAsync(new GetBranchesListQuery { MaxResultCount = 1000 }).ConfigureAwait(false);
+            BranchList = branchList.Items;
+
+            var modalityList = await StudyAppService.GetModalityListAsync().ConfigureAwait(false);
+            ModalityList = modalityList;
+
+            var userList = await LocalUserLookupAppService.GetLocalUsersSelectTwoListAsync().ConfigureAwait(false);
+
+            LocalUsers = userList.Value;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Mvc;
+
+namespace Melteria.Pacs.Web.Pages.Pacs.Studies.PatientHistoryModal;
+
+/// <summary>
+/// Page shell for a patient's history, keyed by patient id.
+/// </summary>
+[Authorize]
+public class Index : PacsPageModel
+{
+    [BindProperty(SupportsGet = true)]
+    public Guid PatientId { get; set; }
+
+    public void OnGet()
+    {
+    }
+}

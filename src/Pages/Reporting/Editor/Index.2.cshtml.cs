@@ -1,0 +1,55 @@
+using Microsoft.AspNetCore.Authorization;
+using Melteria.Pacs.Reporting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using System;
+using System.Threading.Tasks;
+using Melteria.Pacs.Web.Reporting.WopiSession;
+
+namespace Melteria.Pacs.Web.Pages.Reporting.Editor;
+
+[Authorize]
+public class IndexModel(
+    IHttpContextAccessor httpContextAccessor,
+    IWopiWebAppService wopiWebAppService,
+    IWopiSessionTokenProvider wopiSessionTokenProvider) : PacsPageModel
+{
+    private readonly IHttpContextAccessor HttpContextAccessor = httpContextAccessor;
+    private readonly IWopiWebAppService WopiWebAppService = wopiWebAppService;
+    private readonly IWopiSessionTokenProvider WopiSessionTokenProvider = wopiSessionTokenProvider;
+
+    [BindProperty(SupportsGet = true)]
+    public string Id { get; set; }
+
+    [BindProperty(SupportsGet = true)]
+    public string WopiAction { get; set; }
+
+    public string Urlsrc { get; set; }
+
+    public Uri Favicon { get; set; }
+
+    public string AccessToken { get; set; }
+
+    public double AccessTokenTTL { get; set; }
+
+    /// <summary>
+    /// Prepares the editor page with a session token for this report and the editor frame address.
+    /// </summary>
+    public async Task OnGetAsync()
+    {
+        string token = await WopiSessionTokenProvider.GetAsync(HttpContextAccessor.HttpContext, Id).ConfigureAwait(false);
+
+        AccessToken = token;
+        // The TTL is fixed at 30 and does not follow the configured token lifetime.
+        AccessTokenTTL = 30;
+
+        var result = await WopiWebAppService.GetReportAsync(new WopiWebGetFileDto(Id, WopiAction)).ConfigureAwait(false);
+
+        // With no result, Urlsrc and Favicon stay null.
+        if (result != null)
+        {
+            Urlsrc = result.Urlsrc;
+            Favicon = result.Favicon;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Melteria.Pacs.Web.Pages.Reporting;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.RazorPages;
+using System.Threading.Tasks;
+using Microsoft.Net.Http.Headers;
+using Volo.Abp.AspNetCore.Mvc.UI.RazorPages;
+
+
+namespace Melteria.Pacs.Web.Pages.Reporting.Editor
+{
+    public class WordModel : AbpPageModel
+    {
+
+        public WordModel()
+        {
+        }
+
+        /// <summary>
+        /// Binds the same IndexModelParams as IndexModel; Word.cshtml has no markup, so this page
+        /// renders empty.
+        /// </summary>
+        public async Task OnGetAsync(IndexModelParams indexModelParams)
+        {
+
+            
+        }
+    }
+}
