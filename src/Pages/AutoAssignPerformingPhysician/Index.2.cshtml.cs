@@ -1,12 +1,6 @@
-using Melteria.Pacs.Web.Pages.Pacs.Shared;
-using Melteria.Shared.Common;
-using Melteria.Shared.Web;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using Melteria.Pacs.Domain.Shared;
-using Melteria.Pacs.Domain.Shared.Helpers;
-using Melteria.Pacs.Orthanc.Shared.HellperModels;
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -19,7 +13,7 @@ using Melteria.Masterdata;
 namespace Melteria.Pacs.Web.Pages.AutoAssignPerformingPhysician
 {
     [Authorize()]
-    public class IndexModel : PacsPageModel
+    public partial class IndexModel : PacsPageModel
     {
         public IReadOnlyList<SelectTwoDto<Guid>> Branches { get; set; }
         public IReadOnlyList<SelectTwoDto<Guid>> Modalities { get; set; }

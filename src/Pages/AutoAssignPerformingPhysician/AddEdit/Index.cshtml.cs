@@ -1,8 +1,6 @@
 using Melteria.Masterdata.ModalityGroup;
 using Melteria.Masterdata.PagedResultToSelectTwo;
 using Melteria.Pacs.AutoAssignPerformingPhysicians;
-using Melteria.Pacs.Web.BranchSettings;
-using Melteria.Shared.Security.Users;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;

@@ -1,5 +1,3 @@
-using Melteria.Pacs.Web.Pages.Pacs.Shared;
-using Melteria.Pacs.Web.Pages.Setting.Diagnoses;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System;

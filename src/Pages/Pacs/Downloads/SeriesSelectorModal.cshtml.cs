@@ -1,4 +1,3 @@
-using Melteria.Pacs.Web.Pages.Pacs.Shared;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System;

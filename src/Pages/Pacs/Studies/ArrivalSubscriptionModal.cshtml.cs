@@ -7,7 +7,6 @@ using Melteria.Pacs.Pacs.Study;
 using Melteria.Pacs.Pacs.Subscription;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
-using Volo.Abp.Data;
 
 namespace Melteria.Pacs.Web.Pages.Pacs.Studies;
 

@@ -1,7 +1,6 @@
 using Melteria.Masterdata.PagedResultToSelectTwo;
 using Melteria.Pacs.Application.Contracts;
 using Melteria.Pacs.Application.Contracts.Commands.Studies;
-using Melteria.Shared.Common;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Volo.Abp;

@@ -1,6 +1,5 @@
 using Melteria.Pacs.Application.Contracts;
 using Melteria.Pacs.Application.Contracts.Commands.Studies;
-using Melteria.Shared.Common;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;

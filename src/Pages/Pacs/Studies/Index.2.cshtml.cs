@@ -12,7 +12,7 @@ namespace Melteria.Pacs.Web.Pages.Pacs.Studies;
 /// filtering.
 /// </summary>
 [Authorize]
-public class IndexModel : PacsPageModel
+public partial class IndexModel : PacsPageModel
 {
     public IReadOnlyList<BranchDto> BranchList { get; set; }
 
@@ -46,7 +46,7 @@ public class IndexModel : PacsPageModel
 
     protected ICurrentAuthorityBranch CurrentAuthorityBranch => LazyServiceProvider.LazyGetRequiredService<ICurrentAuthorityBranch>();
 
-    public async Task OnGetAsync()
+    private async Task SetSearchCriteriaLists()
     {
         // CurrentUser.Id.Value throws if no user id is present; Authorize keeps anonymous requests
         // out.

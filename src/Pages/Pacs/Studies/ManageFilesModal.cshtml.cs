@@ -1,7 +1,6 @@
 using Melteria.Pacs.Application.Contracts;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
-using Volo.Abp.Application.Services;
 using Volo.Abp.Content;
 
 namespace Melteria.Pacs.Web.Pages.Pacs.Studies;

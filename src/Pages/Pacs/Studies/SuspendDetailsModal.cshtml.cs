@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Volo.Abp;
 using Volo.Abp.Domain.Entities;
-using Volo.Abp.ObjectMapping;
 
 namespace Melteria.Pacs.Web.Pages.Pacs.Studies;
 /// <summary>

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Authorization;
 using Melteria.Masterdata.PagedResultToSelectTwo;
 using Melteria.Pacs.Pacs.Study;
-using Melteria.Pacs.Web.Extensions;
 using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Collections.Generic;

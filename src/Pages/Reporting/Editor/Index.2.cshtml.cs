@@ -9,7 +9,7 @@ using Melteria.Pacs.Web.Reporting.WopiSession;
 namespace Melteria.Pacs.Web.Pages.Reporting.Editor;
 
 [Authorize]
-public class IndexModel(
+public partial class IndexModel(
     IHttpContextAccessor httpContextAccessor,
     IWopiWebAppService wopiWebAppService,
     IWopiSessionTokenProvider wopiSessionTokenProvider) : PacsPageModel
@@ -24,11 +24,7 @@ public class IndexModel(
     [BindProperty(SupportsGet = true)]
     public string WopiAction { get; set; }
 
-    public string Urlsrc { get; set; }
-
     public Uri Favicon { get; set; }
-
-    public string AccessToken { get; set; }
 
     public double AccessTokenTTL { get; set; }
 

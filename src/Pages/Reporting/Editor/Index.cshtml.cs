@@ -1,19 +1,7 @@
-using Melteria.Pacs.ClinicAffiliations;
-using Melteria.Pacs.Highlighting;
-using Melteria.Pacs.ReferredInTypeGroup;
-using Melteria.Pacs.Report;
-using Melteria.Pacs.ReportVersions;
-using Melteria.Pacs.ReportTerm;
-using Melteria.Pacs.ReportTermTriggers;
 using Melteria.Pacs.Studies;
-using Melteria.Pacs.Studyies;
-using Melteria.Pacs.StudyFiles;
-using Melteria.Pacs.StudyNotes;
-using Melteria.Pacs.StudyVisit;
 using Melteria.Pacs.Web.Pages.Reporting.Editor;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using Melteria.Pacs.Models;
 using System.Net.Http;
 using System.Security.Claims;
 using System.Text.Json;
@@ -24,13 +12,12 @@ using Volo.Abp.AspNetCore.Mvc;
 using Volo.Abp.AspNetCore.Mvc.UI.RazorPages;
 
 using Volo.Abp.Users;
-using Melteria.Shared.Models;
 using Microsoft.Net.Http.Headers;
 using Microsoft.Extensions.Configuration;
 
 namespace Melteria.Pacs.Web.Pages.Reporting.Editor
 {
-    public class IndexModel : AbpPageModel
+    public partial class IndexModel : PacsPageModel
     {
         /// <summary>
         /// Form action for the editor frame. The view appends "&amp;css_variables=..." straight
@@ -43,14 +30,5 @@ namespace Melteria.Pacs.Web.Pages.Reporting.Editor
         /// the URL.
         /// </summary>
         public string AccessToken { get; set; }
-
-        public IndexModel()
-        {
-        }
-
-        public async Task OnGetAsync(IndexModelParams indexModelParams)
-        {
-
-        }
     }
 }

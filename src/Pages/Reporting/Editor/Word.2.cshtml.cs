@@ -9,7 +9,7 @@ using Melteria.Pacs.Web.Reporting.WopiSession;
 namespace Melteria.Pacs.Web.Pages.Reporting.Editor;
 
 [Authorize]
-public class WordModel(
+public partial class WordModel(
     IHttpContextAccessor httpContextAccessor,
     IWopiWebAppService wopiWebAppService,
     IWopiSessionTokenProvider wopiSessionTokenProvider) : PacsPageModel

@@ -8,21 +8,7 @@ using Volo.Abp.AspNetCore.Mvc.UI.RazorPages;
 
 namespace Melteria.Pacs.Web.Pages.Reporting.Editor
 {
-    public class WordModel : AbpPageModel
+    public partial class WordModel : PacsPageModel
     {
-
-        public WordModel()
-        {
-        }
-
-        /// <summary>
-        /// Binds the same IndexModelParams as IndexModel; Word.cshtml has no markup, so this page
-        /// renders empty.
-        /// </summary>
-        public async Task OnGetAsync(IndexModelParams indexModelParams)
-        {
-
-            
-        }
     }
 }

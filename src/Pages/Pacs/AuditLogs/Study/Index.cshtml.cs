@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Melteria.Masterdata.Users;
-using Melteria.Pacs.Orthanc.Dtos;
-using Melteria.Pacs.Web.Pages.Pacs.Shared;
-using Melteria.Shared.Common;
 using Microsoft.AspNetCore.Authorization;
 
 namespace Melteria.Pacs.Web.Pages.Pacs.AuditLogs.Study

@@ -1,5 +1,4 @@
 using Melteria.Pacs.Studies;
-using Melteria.Pacs.Web.Pages.Pacs.Shared;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;

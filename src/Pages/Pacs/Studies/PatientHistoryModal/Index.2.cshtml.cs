@@ -7,8 +7,11 @@ namespace Melteria.Pacs.Web.Pages.Pacs.Studies.PatientHistoryModal;
 /// Page shell for a patient's history, keyed by patient id.
 /// </summary>
 [Authorize]
-public class Index : PacsPageModel
+public partial class Index : PacsPageModel
 {
+    /// <summary>
+    /// Rendered into the hidden input with id patientId.
+    /// </summary>
     [BindProperty(SupportsGet = true)]
     public Guid PatientId { get; set; }
 

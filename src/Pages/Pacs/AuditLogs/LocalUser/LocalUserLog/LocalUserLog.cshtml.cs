@@ -1,9 +1,6 @@
-using Melteria.Pacs.Web.Pages.Pacs.Shared;
-using Melteria.Shared.Web.Localization;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Localization;
-using Melteria.Pacs.Domain.Shared;
 using System;
 using System.Runtime.Loader;
 

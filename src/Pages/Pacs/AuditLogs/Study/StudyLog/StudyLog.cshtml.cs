@@ -1,5 +1,3 @@
-using Melteria.Pacs.Web.Pages.Pacs.Shared;
-using Melteria.Shared.Common;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;

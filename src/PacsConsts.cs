@@ -1,0 +1,13 @@
+namespace Melteria.Pacs;
+
+public static class PacsConsts
+{
+    public const int MaxEmailLength = 256;
+}
+
+/// <summary>Setting names.</summary>
+public static class Configs
+{
+    public const string DicomEngineAuthForwardingEnabled = "Pacs.DicomEngineAuthForwardingEnabled";
+    public const string EnableDownloadAnonymized = "Pacs.EnableDownloadAnonymized";
+}
