@@ -2,7 +2,8 @@ namespace Melteria.Pacs;
 
 public static class PacsConsts
 {
-    public const int MaxEmailLength = 256;
+    // A static property, as DynamicStringLengthAttribute reads it by reflection.
+    public static int MaxEmailLength { get; set; } = 256;
 }
 
 /// <summary>Setting names.</summary>

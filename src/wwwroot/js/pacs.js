@@ -11,6 +11,38 @@ var pacs = pacs || {};
         });
     }
 
+    // Fills table from the page's List handler, 25 studies from skip, with the filters of form: each
+    // field by its name (or id), ticked boxes as true, empty and "null" values left out. headers
+    // name the columns; row(study) gives a row's cells (text, or elements). Prev/Next step the pages;
+    // the table keeps its skip in data('skip').
+    pacs.loadList = function (form, table, headers, row, skip) {
+        var params = new URLSearchParams({ handler: 'List', skipCount: skip, maxResultCount: 25 });
+        $(form).find('input, select').each(function () {
+            var value = this.type === 'checkbox' ? (this.checked ? 'true' : '') : $(this).val();
+            [].concat(value || []).forEach(function (v) {
+                if (v.trim() !== '' && v !== 'null') {
+                    params.append(this.name || this.id, v.trim());
+                }
+            }, this);
+        });
+        return fetch(location.pathname + '?' + params, { credentials: 'same-origin' }).then(readText).then(function (answer) {
+            var result = JSON.parse(answer.text);
+            var cells = function (tag, values) {
+                return $('<tr>').append(values.map(function (v) { return $(tag).append(typeof v === 'object' ? v : document.createTextNode(v ?? '')); }));
+            };
+            var step = function (text, to, enabled) {
+                return $('<button type="button" class="btn btn-sm btn-outline-secondary ms-1">').text(text).prop('disabled', !enabled)
+                    .on('click', function () { pacs.loadList(form, table, headers, row, to); });
+            };
+            $(table).data('skip', skip).empty().append($('<thead>').append(cells('<th>', headers)),
+                $('<tbody>').append(result.items.map(function (s) { return cells('<td>', row(s)).data('study', s); })),
+                $('<tfoot>').append($('<tr>').append($('<td>').attr('colspan', headers.length).append(
+                    result.totalCount ? (skip + 1) + '-' + (skip + result.items.length) + ' / ' + result.totalCount : 'No studies',
+                    step('Prev', skip - 25, skip > 0), step('Next', skip + 25, skip + 25 < result.totalCount)))));
+            return result;
+        }).catch(function (error) { alert(error.message); });
+    };
+
     // Loads the modal page at url and shows the modal it holds. A form in it posts to its action;
     // a successful post closes the modal and hands the answer (parsed when JSON) to onResult.
     pacs.openModal = function (url, onResult) {

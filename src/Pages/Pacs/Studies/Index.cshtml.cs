@@ -21,5 +21,10 @@ namespace Melteria.Pacs.Web.Pages.Pacs.Studies
             HttpContext.Session.Remove("UserBranchRoles");
             await SetSearchCriteriaLists();
         }
+
+        public async Task<JsonResult> OnGetListAsync(StudyListFilter filter)
+        {
+            return new JsonResult(await StudyAppService.GetListAsync(filter.ToQuery()).ConfigureAwait(false));
+        }
     }
 }

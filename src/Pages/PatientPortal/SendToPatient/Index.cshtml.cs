@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Volo.Abp.Users;
+using Melteria.Pacs.Web.Pages.Pacs.Studies;
 
 namespace Melteria.Pacs.Web.Pages.PatientPortal.SendToPatient;
 
@@ -43,6 +44,11 @@ public class IndexModel : PacsPageModel
 		StatusList = Enum.GetValues(typeof(StudyStatus))
 									.Cast<StudyStatus>()
 									.ToDictionary(t => (int)t, t => t.ToString());
+	}
+
+	public async Task<JsonResult> OnGetListAsync(StudyListFilter filter)
+	{
+		return new JsonResult(await StudyAppService.GetListAsync(filter.ToQuery()).ConfigureAwait(false));
 	}
 
 }
