@@ -1,4 +1,5 @@
 using System.IO;
+using System.Net.Http;
 using AbpExt.BranchAuthority.Abstractions;
 using Melteria.Pacs.EntityFrameworkCore;
 using Melteria.Pacs.Web.Menus;
@@ -15,6 +16,7 @@ using Volo.Abp.AspNetCore.Mvc.UI.Bundling;
 using Volo.Abp.AspNetCore.Mvc.UI.LayoutHooks;
 using Volo.Abp.AspNetCore.Mvc.UI.Theme.Shared.Toolbars;
 using Volo.Abp.Modularity;
+using Volo.Abp.Settings;
 using Volo.Abp.UI.Navigation;
 
 namespace Melteria.Pacs.Web;
@@ -74,6 +76,22 @@ public class PacsWebModule : AbpModule
         app.UseSession();
         app.UseAuthentication();
         app.UseAuthorization();
-        app.UseEndpoints(endpoints => endpoints.MapRazorPages());
+        app.UseEndpoints(endpoints =>
+        {
+            endpoints.MapRazorPages();
+            endpoints.MapGet("/api/Pacs/dicomengine/{**path}", ForwardToDicomEngineAsync).RequireAuthorization();
+        });
+    }
+
+    /// <summary>Passes a GET on to the PACS engine at Pacs.PacsEngineUrl and streams its answer back.</summary>
+    private static async Task ForwardToDicomEngineAsync(HttpContext context, string? path, IHttpClientFactory httpClientFactory, ISettingProvider settingProvider)
+    {
+        var engineUrl = await settingProvider.GetOrNullAsync("Pacs.PacsEngineUrl").ConfigureAwait(false);
+        using var client = httpClientFactory.CreateClient();
+        using var answer = await client.GetAsync(engineUrl.EnsureEndsWith('/') + path + context.Request.QueryString,
+            HttpCompletionOption.ResponseHeadersRead, context.RequestAborted).ConfigureAwait(false);
+        context.Response.StatusCode = (int)answer.StatusCode;
+        context.Response.ContentType = answer.Content.Headers.ContentType?.ToString();
+        await answer.Content.CopyToAsync(context.Response.Body, context.RequestAborted).ConfigureAwait(false);
     }
 }

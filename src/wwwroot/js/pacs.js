@@ -40,3 +40,33 @@ var pacs = pacs || {};
         }).catch(function (error) { alert(error.message); });
     };
 })();
+
+// Downloads the archive of each series through the engine proxy and lists each download, with its
+// state, in the download status panel, which it opens.
+pacs.downloadSeries = function (dicomStudyId, seriesIds) {
+    var panel = document.getElementById('downloadStatus');
+    $(panel).css('display', '');
+    bootstrap.Offcanvas.getOrCreateInstance(panel).show();
+    return Promise.all((seriesIds || []).map(function (seriesId) {
+        var name = dicomStudyId + '-' + seriesId + '.zip';
+        var line = $('<li class="list-group-item"></li>').text(name + ': downloading').appendTo($(panel).find('ul.list-group'));
+        return fetch('/api/Pacs/dicomengine/series/' + encodeURIComponent(seriesId) + '/archive', { credentials: 'same-origin' })
+            .then(function (response) {
+                if (!response.ok) {
+                    throw new Error(response.status + ' ' + response.statusText);
+                }
+                return response.blob();
+            })
+            .then(function (blob) {
+                var link = document.createElement('a');
+                link.href = URL.createObjectURL(blob);
+                link.download = name;
+                document.body.appendChild(link);
+                link.click();
+                link.remove();
+                setTimeout(function () { URL.revokeObjectURL(link.href); }, 1000);
+                line.text(name + ': done');
+            })
+            .catch(function (error) { line.text(name + ': failed (' + error.message + ')'); });
+    }));
+};

@@ -12,6 +12,7 @@ namespace Melteria.Pacs.Web.Pages.Pacs.Downloads
         [BindProperty(SupportsGet = true)]
         public string? DicomStudyId { get; set; }
 
+        [BindProperty]
         public List<string>? SelectedSeries { get; set; }
 
         private IStudyAppService StudyAppService { get; }
