@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using FluentResults;
 
@@ -28,4 +29,13 @@ public class UpdateAutoAssignPerformingPhysicianDto : AutoAssignPerformingPhysic
 public interface IAutoAssignPerformingPhysicianAppService
 {
     Task<Result<AutoAssignPerformingPhysicianDto>> GetAsync(Guid id);
+
+    /// <summary>The rules, narrowed by each filter that is set.</summary>
+    Task<Result<List<AutoAssignPerformingPhysicianDto>>> GetListAsync(Guid? branchId, Guid? modalityGroupId, DayOfWeek? dayOfWeek);
+
+    Task<Result<AutoAssignPerformingPhysicianDto>> CreateAsync(UpdateAutoAssignPerformingPhysicianDto input);
+
+    Task<Result<AutoAssignPerformingPhysicianDto>> UpdateAsync(UpdateAutoAssignPerformingPhysicianDto input);
+
+    Task<Result> DeleteAsync(Guid id);
 }

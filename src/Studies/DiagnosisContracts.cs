@@ -41,4 +41,8 @@ public interface IDiagnosisAppService
     Task<PagedResultDto<DiagnosisDto>> GetListAsync(GetDiagnosisListQuery query);
 
     Task<Result<DiagnosisDto>> GetAsync(Guid id);
+
+    Task<Result<DiagnosisDto>> CreateAsync(UpdateDiagnosisDto input);
+
+    Task<Result<DiagnosisDto>> UpdateAsync(UpdateDiagnosisDto input);
 }

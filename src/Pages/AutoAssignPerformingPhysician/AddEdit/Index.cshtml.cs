@@ -7,6 +7,8 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Volo.Abp;
+using Volo.Abp.Domain.Entities;
 
 namespace Melteria.Pacs.Web.Pages.AutoAssignPerformingPhysician.AddEdit
 {
@@ -53,7 +55,8 @@ namespace Melteria.Pacs.Web.Pages.AutoAssignPerformingPhysician.AddEdit
             // from the id.
             if (Id != Guid.Empty)
             {
-                var autoAssignPerformingPhysician = (await AutoAssignPerformingPhysicianAppService.GetAsync(Id)).Value;
+                var result = await AutoAssignPerformingPhysicianAppService.GetAsync(Id);
+                var autoAssignPerformingPhysician = result.IsFailed ? throw new EntityNotFoundException(result.Errors[0].Message) : result.Value;
                 // Copies each field, names included, into the update DTO so the select boxes can
                 // show the current choices by name without another lookup.
                 AutoAssignPerformingPhysician = new UpdateAutoAssignPerformingPhysicianDto
@@ -77,6 +80,27 @@ namespace Melteria.Pacs.Web.Pages.AutoAssignPerformingPhysician.AddEdit
                 // Keeps the id empty so the form's post is treated as a create.
                 AutoAssignPerformingPhysician = new UpdateAutoAssignPerformingPhysicianDto { Id = Id };
             }
+        }
+
+        /// <summary>
+        /// Creates a rule for an empty id and updates the rule otherwise; a missing branch or modality
+        /// group is refused.
+        /// </summary>
+        public async Task<IActionResult> OnPostAsync()
+        {
+            if (!ModelState.IsValid)
+            {
+                throw new BusinessException(message: "Choose a branch and a modality group.");
+            }
+            AutoAssignPerformingPhysician.Id = Id;
+            var result = Id == Guid.Empty
+                ? await AutoAssignPerformingPhysicianAppService.CreateAsync(AutoAssignPerformingPhysician).ConfigureAwait(false)
+                : await AutoAssignPerformingPhysicianAppService.UpdateAsync(AutoAssignPerformingPhysician).ConfigureAwait(false);
+            if (result.IsFailed)
+            {
+                throw new EntityNotFoundException(result.Errors[0].Message);
+            }
+            return new JsonResult(result.Value);
         }
     }
 }

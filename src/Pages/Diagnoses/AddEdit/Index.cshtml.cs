@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Threading.Tasks;
+using Volo.Abp.Domain.Entities;
 
 namespace Melteria.Pacs.Web.Pages.Diagnoses.AddEdit
 {
@@ -27,7 +28,7 @@ namespace Melteria.Pacs.Web.Pages.Diagnoses.AddEdit
             if (Id != default)
             {
                 var result = await DiagnosisAppService.GetAsync(Id).ConfigureAwait(false);
-                var diagnosis = result.Value;
+                var diagnosis = result.IsFailed ? throw new EntityNotFoundException(result.Errors[0].Message) : result.Value;
                 Diagnosis = new UpdateDiagnosisDto
                 {
                     Id = this.Id,
@@ -42,6 +43,24 @@ namespace Melteria.Pacs.Web.Pages.Diagnoses.AddEdit
                     Id = this.Id
                 };
             }
+        }
+
+        /// <summary>A missing title shows the form again; an empty id creates, otherwise updates.</summary>
+        public async Task<IActionResult> OnPostAsync()
+        {
+            if (!ModelState.IsValid)
+            {
+                return Page();
+            }
+            Diagnosis.Id = Id;
+            var result = Id == Guid.Empty
+                ? await DiagnosisAppService.CreateAsync(Diagnosis).ConfigureAwait(false)
+                : await DiagnosisAppService.UpdateAsync(Diagnosis).ConfigureAwait(false);
+            if (result.IsFailed)
+            {
+                throw new EntityNotFoundException(result.Errors[0].Message);
+            }
+            return RedirectToPage("/Diagnoses/Index");
         }
     }
 }
