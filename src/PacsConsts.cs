@@ -10,4 +10,6 @@ public static class Configs
 {
     public const string DicomEngineAuthForwardingEnabled = "Pacs.DicomEngineAuthForwardingEnabled";
     public const string EnableDownloadAnonymized = "Pacs.EnableDownloadAnonymized";
+    public const string WopiClientUrl = "Pacs.WopiClientUrl";
+    public const string WopiHostUrl = "Pacs.WopiHostUrl";
 }

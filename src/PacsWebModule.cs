@@ -2,6 +2,7 @@ using System.IO;
 using AbpExt.BranchAuthority.Abstractions;
 using Melteria.Pacs.EntityFrameworkCore;
 using Melteria.Pacs.Web.Menus;
+using Melteria.Pacs.Web.Reporting.WopiSession;
 using Melteria.Pacs.Web.Pages.Shared.Components.DefaultDarkTheme;
 using Melteria.Pacs.Web.Pages.Shared.Components.DownloadStatus;
 using Melteria.Pacs.Web.Toolbars;
@@ -36,6 +37,7 @@ public class PacsWebModule : AbpModule
             .AddCookie(options => options.LoginPath = "/Account/Login");
         services.AddAuthorization();
         services.AddDbContext<PacsDbContext>(options => options.UseSqlite(configuration.GetConnectionString("Default")));
+        Configure<WopiSessionTokenOptions>(configuration.GetSection("WopiSessionToken"));
 
         Configure<AbpNavigationOptions>(options => options.MenuContributors.Add(new PacsMenuContributor()));
         Configure<AbpToolbarOptions>(options => options.Contributors.Add(new PacsToolbarContributor()));
