@@ -35,7 +35,7 @@ var pacs = pacs || {};
                     .on('click', function () { pacs.loadList(form, table, headers, row, to); });
             };
             $(table).data('skip', skip).empty().append($('<thead>').append(cells('<th>', headers)),
-                $('<tbody>').append(result.items.map(function (s) { return cells('<td>', row(s)).data('study', s); })),
+                $('<tbody>').append(result.items.map(function (s) { return cells('<td>', row(s)); })),
                 $('<tfoot>').append($('<tr>').append($('<td>').attr('colspan', headers.length).append(
                     result.totalCount ? (skip + 1) + '-' + (skip + result.items.length) + ' / ' + result.totalCount : 'No studies',
                     step('Prev', skip - 25, skip > 0), step('Next', skip + 25, skip + 25 < result.totalCount)))));
