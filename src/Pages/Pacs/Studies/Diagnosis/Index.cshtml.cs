@@ -68,9 +68,11 @@ namespace Melteria.Pacs.Web.Pages.Pacs.Studies.Diagnosis
         [BindProperty(SupportsGet = true)]
         public Guid StudyId { get; set; }
 
+        public IReadOnlyList<StudyDiagnosisDto> Diagnoses { get; set; } = [];
+
         public async Task OnGetAsync()
         {
-
+            Diagnoses = (await LazyServiceProvider.LazyGetRequiredService<IStudyAppService>().GetStudyDiagnosisAsync(StudyId).ConfigureAwait(false)).Items;
         }
     }
 

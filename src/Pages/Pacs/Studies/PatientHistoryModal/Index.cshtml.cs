@@ -20,4 +20,16 @@ public partial class Index : PacsPageModel
     {
         return Task.FromResult<IActionResult>(Page());
     }
+
+    /// <summary>The patient's studies of every date, for the scan studies table of Index.js.</summary>
+    public virtual async Task<IActionResult> OnGetListAsync()
+    {
+        var studies = await LazyServiceProvider.LazyGetRequiredService<IStudyAppService>().GetListAsync(new GetStudyListQuery
+        {
+            PatientRecordId = PatientId,
+            IgnoreDateFilter = true,
+            MaxResultCount = 1000
+        }).ConfigureAwait(false);
+        return new JsonResult(studies, new JsonSerializerOptions(JsonSerializerDefaults.Web) { Converters = { new System.Text.Json.Serialization.JsonStringEnumConverter() } });
+    }
 }
