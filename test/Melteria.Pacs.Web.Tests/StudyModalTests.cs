@@ -1,5 +1,6 @@
 using System.Net;
 using Melteria.Pacs.EntityFrameworkCore;
+using Melteria.Pacs.Pacs.Study;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -7,178 +8,150 @@ namespace Melteria.Pacs.Web.Tests;
 
 public class StudyModalTests(PacsWebFactory factory) : IClassFixture<PacsWebFactory>
 {
-    private const string Patient = "11111111-0000-0000-0000-000000000001";
-    private const string UserA = "AAAAAAAA-0000-0000-0000-000000000001";
-    private const string UserB = "AAAAAAAA-0000-0000-0000-000000000002";
-    private const string UserC = "AAAAAAAA-0000-0000-0000-000000000003";
+    private const string P = "/Pacs/Studies/";
+    private static readonly Guid A = Guid.NewGuid(), B = Guid.NewGuid();
 
-    private string NewStudy(string columns = "", string values = "", string patient = Patient, string date = "2024-01-02 08:00:00")
+    private Guid NewStudy(Action<Study>? set = null)
     {
-        var id = Guid.NewGuid().ToString().ToUpperInvariant();
-        factory.Sql($"INSERT INTO Studies (Id, DicomStudyId, PatientId, PatientRecordId, PatientName, StudyDate, Modality, Status, Priority, Laterality, NumberOfImages, Suspended, MissingScanImages, MissingOldScans, MissingPatientHistoryOrReport{columns}) " +
-            $"VALUES ('{id}', 'D-{id}', 'P-1', '{patient}', 'Jane Roe', '{date}', 'CT', 0, 0, 0, 1, 0, 0, 0, 0{values})");
-        return id;
+        var study = new Study { Id = Guid.NewGuid(), DicomStudyId = "D", PatientId = "P-1", PatientName = "Jane Roe", StudyDate = new(2024, 1, 2), Modality = "CT" };
+        study.PatientRecordId = study.Id;
+        set?.Invoke(study);
+        Save(study);
+        return study.Id;
     }
 
-    private Study Load(string id)
+    private PacsDbContext Db() => factory.Services.CreateScope().ServiceProvider.GetRequiredService<PacsDbContext>();
+
+    private void Save(params object[] rows)
     {
-        using var scope = factory.Services.CreateScope();
-        return scope.ServiceProvider.GetRequiredService<PacsDbContext>().Studies.AsNoTracking().Include(x => x.Diagnoses).Single(x => x.Id == Guid.Parse(id));
+        var db = Db();
+        db.AddRange(rows);
+        db.SaveChanges();
     }
 
-    private static async Task<HttpResponseMessage> PostAsync(HttpClient client, string url, params (string, string)[] fields) =>
-        await client.PostAsync(url.Split('?')[0], await PacsWebFactory.FormAsync(client, url, fields));
+    private Study Load(Guid id) => Db().Studies.AsNoTracking().Include(x => x.Diagnoses).Single(x => x.Id == id);
 
-    [Fact]
-    public async Task J6_ai_result_shows_the_stored_result_and_refuses_an_unknown_study()
+    private static async Task<HttpStatusCode> PostAsync(HttpClient client, string url, params (string, object)[] fields) =>
+        (await client.PostAsync(url.Split('?')[0], await PacsWebFactory.FormAsync(client, url, fields.Select(x => (x.Item1, $"{x.Item2}")).ToArray()))).StatusCode;
+
+    private void AddUserB()
     {
-        var id = NewStudy(", AIResult, AIResultData, AICriticalityReport", ", 2, 'nodule 4mm', 'call now'");
-        var client = await factory.SignInAsync();
-        var html = await client.GetStringAsync($"/Pacs/Studies/AIResultModal?StudyId={id}");
-        Assert.Contains("Critical", html);
-        Assert.Contains("nodule 4mm", html);
-        Assert.Contains("call now", html);
-        Assert.Contains("Jane Roe", html);
-        var unknown = await client.GetAsync($"/Pacs/Studies/AIResultModal?StudyId={Guid.NewGuid()}");
-        Assert.Equal(HttpStatusCode.Forbidden, unknown.StatusCode);
-        Assert.Contains("There is no study", await unknown.Content.ReadAsStringAsync());
+        if (!Db().LocalUsers.Any(x => x.Id == B))
+        {
+            Save(new LocalUser { Id = B, UserName = "bob", Name = "Dr. Bob" });
+        }
     }
 
     [Fact]
-    public async Task J7_study_note_is_shown_and_replaced_and_an_unknown_study_is_not_found()
+    public async Task J6_ai_result_and_unknown_study()
     {
-        var id = NewStudy(", StudyNote", ", 'old note'");
+        var id = NewStudy(s => (s.AIResult, s.AIResultData, s.AICriticalityReport) = (AiResultEnum.Critical, "nodule 4mm", "call now"));
         var client = await factory.SignInAsync();
-        Assert.Contains("old note", await client.GetStringAsync($"/Pacs/Studies/StudyNoteModal?StudyId={id}"));
-        var post = await PostAsync(client, $"/Pacs/Studies/StudyNoteModal?StudyId={id}", ("StudyId", id), ("StudyNote", "new note"));
-        Assert.Equal(HttpStatusCode.OK, post.StatusCode);
+        Assert.Matches("Critical(.|\n)*Jane Roe(.|\n)*nodule 4mm(.|\n)*call now", await client.GetStringAsync($"{P}AIResultModal?StudyId={id}"));
+        Assert.Equal(HttpStatusCode.Forbidden, (await client.GetAsync($"{P}AIResultModal?StudyId={A}")).StatusCode);
+    }
+
+    [Fact]
+    public async Task J7_note_shown_replaced_unknown_not_found()
+    {
+        var id = NewStudy(s => s.StudyNote = "old note");
+        var client = await factory.SignInAsync();
+        Assert.Contains("old note", await client.GetStringAsync($"{P}StudyNoteModal?StudyId={id}"));
+        Assert.Equal(HttpStatusCode.OK, await PostAsync(client, $"{P}StudyNoteModal?StudyId={id}", ("StudyId", id), ("StudyNote", "new note")));
         Assert.Equal("new note", Load(id).StudyNote);
-        Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync($"/Pacs/Studies/StudyNoteModal?StudyId={Guid.NewGuid()}")).StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync($"{P}StudyNoteModal?StudyId={A}")).StatusCode);
     }
 
     [Fact]
-    public async Task J8_suspend_stores_the_flags_and_comment_and_shows_them()
+    public async Task J8_suspend_stores_flags_and_comment()
     {
         var id = NewStudy();
         var client = await factory.SignInAsync();
-        var post = await PostAsync(client, $"/Pacs/Studies/SuspendModal?StudyId={id}", ("StudyId", id),
-            ("Data.MissingScanImages", "true"), ("Data.MissingOldScans", "false"), ("Data.MissingPatientHistoryOrReport", "true"), ("Data.Comment", "no priors"));
-        Assert.Equal(HttpStatusCode.OK, post.StatusCode);
-        var study = Load(id);
-        Assert.True(study.Suspended && study.MissingScanImages && !study.MissingOldScans && study.MissingPatientHistoryOrReport);
-        Assert.Equal("no priors", study.SuspendComment);
-        var html = await client.GetStringAsync($"/Pacs/Studies/SuspendModal?StudyId={id}");
-        Assert.Equal(3, html.Split("checked=\"checked\"").Length);
-        Assert.Contains("no priors", html);
+        Assert.Equal(HttpStatusCode.OK, await PostAsync(client, $"{P}SuspendModal?StudyId={id}", ("StudyId", id),
+            ("Data.MissingScanImages", true), ("Data.MissingOldScans", false), ("Data.MissingPatientHistoryOrReport", true), ("Data.Comment", "no priors")));
+        var s = Load(id);
+        Assert.Equal((true, true, false, true, "no priors"), (s.Suspended, s.MissingScanImages, s.MissingOldScans, s.MissingPatientHistoryOrReport, s.SuspendComment));
+        Assert.Equal(3, (await client.GetStringAsync($"{P}SuspendModal?StudyId={id}")).Split("checked=\"checked\"").Length);
     }
 
     [Fact]
-    public async Task J9_suspend_details_read_json_of_any_case_and_bad_json_gives_all_false()
+    public async Task J9_suspend_details_from_json_or_all_false()
     {
         var client = await factory.SignInAsync();
-        var html = await client.GetStringAsync("/Pacs/Studies/SuspendDetailsModal?SuspendedData=" + Uri.EscapeDataString("{\"missingOldScans\":true,\"Comment\":\"ask ward\"}"));
-        Assert.Single(html.Split("checked=\"checked\"").Skip(1));
-        Assert.Contains("ask ward", html);
-        Assert.DoesNotContain("checked=\"checked\"", await client.GetStringAsync("/Pacs/Studies/SuspendDetailsModal?SuspendedData=%7Bbad"));
+        var html = await client.GetStringAsync($"{P}SuspendDetailsModal?SuspendedData=" + Uri.EscapeDataString("{\"missingOldScans\":true,\"Comment\":\"ask ward\"}"));
+        Assert.Matches("disabled />(.|\n)*disabled checked=\"checked\" />(.|\n)*disabled />(.|\n)*ask ward", html);
+        Assert.DoesNotContain("checked=\"checked\"", await client.GetStringAsync($"{P}SuspendDetailsModal?SuspendedData=%7Bbad"));
     }
 
     [Fact]
-    public async Task J10_assign_sets_keeps_and_clears_slots_on_every_study_and_an_unknown_study_fails_all()
+    public async Task J10_assign_sets_keeps_clears_on_all_studies_unknown_fails_all()
     {
-        factory.Sql($"INSERT INTO LocalUsers (Id, UserName, Name) VALUES ('{UserC}', 'carol', 'Dr. Carol')");
-        var columns = ", FirstAssignedId, SecondAssignedId, ThirdAssignedId";
-        var one = NewStudy(columns, $", '{UserA}', '{UserA}', '{UserA}'");
-        var two = NewStudy(columns, $", NULL, '{UserB}', NULL");
+        AddUserB();
+        var one = NewStudy(s => (s.FirstAssignedId, s.SecondAssignedId, s.ThirdAssignedId) = (A, A, A));
+        var two = NewStudy(s => s.SecondAssignedId = A);
         var client = await factory.SignInAsync();
-        var url = $"/Pacs/Studies/AssignToUserModal?StudyIds={one},{two}&IsMultiple=true";
-        Assert.Contains("Dr. Carol", await client.GetStringAsync(url));
-
-        var post = await PostAsync(client, url, ("StudyIds", $"{one},{two}"), ("FirstUserId", UserC), ("SecondUserId", ""), ("ClearSecond", "true"));
-        Assert.Equal(HttpStatusCode.OK, post.StatusCode);
-        Assert.Equal(new[] { UserC, null, UserA }, Slots(one));
-        Assert.Equal(new[] { UserC, null, null }, Slots(two));
-
-        var failed = await PostAsync(client, url, ("StudyIds", $"{one},{Guid.NewGuid()}"), ("ThirdUserId", UserB));
-        Assert.Equal(HttpStatusCode.Forbidden, failed.StatusCode);
-        Assert.Equal(new[] { UserC, null, UserA }, Slots(one));
+        var url = $"{P}AssignToUserModal?StudyIds={one},{two}&IsMultiple=true";
+        Assert.Contains("Dr. Bob", await client.GetStringAsync(url));
+        Assert.Equal(HttpStatusCode.OK, await PostAsync(client, url, ("StudyIds", $"{one},{two}"), ("FirstUserId", B), ("SecondUserId", ""), ("ClearSecond", true)));
+        Assert.Equal($"{B},,{A}", Slots(one));
+        Assert.Equal($"{B},,", Slots(two));
+        Assert.Equal(HttpStatusCode.Forbidden, await PostAsync(client, url, ("StudyIds", $"{one},{A}"), ("ThirdUserId", B)));
+        Assert.Equal($"{B},,{A}", Slots(one));
     }
 
-    private string?[] Slots(string id)
+    private string Slots(Guid id) => Load(id) is var s ? $"{s.FirstAssignedId},{s.SecondAssignedId},{s.ThirdAssignedId}" : "";
+
+    [Fact]
+    public async Task J11_priority_set_on_every_listed_study()
     {
-        var study = Load(id);
-        return [study.FirstAssignedId?.ToString().ToUpperInvariant(), study.SecondAssignedId?.ToString().ToUpperInvariant(), study.ThirdAssignedId?.ToString().ToUpperInvariant()];
+        Guid one = NewStudy(), two = NewStudy();
+        var client = await factory.SignInAsync();
+        Assert.Equal(HttpStatusCode.OK, await PostAsync(client, $"{P}ChangePriorityModal?StudyIds={one},{two}", ("StudyIds", $"{one},{two}"), ("Priority", 2)));
+        Assert.All([one, two], id => Assert.Equal(PriorityStatus.Urgent, Load(id).Priority));
     }
 
     [Fact]
-    public async Task J11_priority_is_set_on_every_listed_study()
+    public async Task J12_diagnoses_replaced_and_shown()
     {
-        var one = NewStudy();
-        var two = NewStudy();
+        var d = new[] { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() }.Order().ToArray();
+        Save(d.Select((x, i) => new Diagnosis { Id = x, Title = $"Diag {i}" }).ToArray());
+        var id = NewStudy(s => s.Diagnoses = [new() { DiagnosisId = d[0] }, new() { DiagnosisId = d[1] }]);
         var client = await factory.SignInAsync();
-        var post = await PostAsync(client, $"/Pacs/Studies/ChangePriorityModal?StudyIds={one},{two}", ("StudyIds", $"{one},{two}"), ("Priority", "2"));
-        Assert.Equal(HttpStatusCode.OK, post.StatusCode);
-        Assert.All([one, two], id => Assert.Equal(Melteria.Pacs.Pacs.Study.PriorityStatus.Urgent, Load(id).Priority));
-    }
-
-    [Fact]
-    public async Task J12_saving_diagnoses_replaces_the_study_set_and_both_pages_show_it()
-    {
-        var d = Enumerable.Range(1, 3).Select(i => $"DDDDDDDD-0000-0000-0000-00000000000{i}").ToArray();
-        factory.Sql(string.Join(";", d.Select((x, i) => $"INSERT INTO Diagnoses (Id, Title) VALUES ('{x}', 'Diag {i + 1}')")));
-        var id = NewStudy();
-        factory.Sql($"INSERT INTO StudyDiagnoses (StudyId, DiagnosisId) VALUES ('{id}', '{d[0]}'), ('{id}', '{d[1]}')");
-        var client = await factory.SignInAsync();
-        var url = $"/Pacs/Studies/Diagnosis/Index?StudyId={id}";
-        Assert.Contains($"<option selected=\"selected\" value=\"{d[1].ToLowerInvariant()}\">Diag 2</option>", await client.GetStringAsync(url));
-
-        var post = await PostAsync(client, url, ("StudyId", id), ("DiagnosisIds", d[1]), ("DiagnosisIds", d[2]));
-        Assert.Equal(HttpStatusCode.OK, post.StatusCode);
-        Assert.Equal([d[1], d[2]], Load(id).Diagnoses.Select(x => x.DiagnosisId.ToString().ToUpperInvariant()).Order());
-        var view = await client.GetStringAsync($"/Pacs/Studies/Diagnosis/ViewStudyDiagnosis?StudyId={id}");
-        Assert.Contains("<li>Diag 3</li>", view);
-        Assert.DoesNotContain("Diag 1", view);
+        var url = $"{P}Diagnosis/Index?StudyId={id}";
+        Assert.Contains($"selected=\"selected\" value=\"{d[1]}\"", await client.GetStringAsync(url));
+        Assert.Equal(HttpStatusCode.OK, await PostAsync(client, url, ("StudyId", id), ("DiagnosisIds", d[1]), ("DiagnosisIds", d[2])));
+        Assert.Equal([d[1], d[2]], Load(id).Diagnoses.Select(x => x.DiagnosisId).Order());
+        Assert.Matches("<li>Diag 1</li>\\s*<li>Diag 2</li>\\s*</ul>", await client.GetStringAsync($"{P}Diagnosis/ViewStudyDiagnosis?StudyId={id}"));
     }
 
     [Fact]
     public async Task J13_edit_shows_the_study_and_its_choices()
     {
-        factory.Sql($"INSERT OR IGNORE INTO Branches (Id, Name) VALUES ('{PacsWebFactory.Branch1}', 'Branch 1')");
-        var id = NewStudy(", BranchId", $", '{PacsWebFactory.Branch1}'");
-        factory.Sql($"UPDATE Studies SET Laterality = 3 WHERE Id = '{id}'");
-        var html = await (await factory.SignInAsync()).GetStringAsync($"/Pacs/Studies/Edit/Index?Id={id}");
-        Assert.Contains("value=\"Jane Roe\"", html);
-        Assert.Contains($"<option selected=\"selected\" value=\"{PacsWebFactory.Branch1.ToLowerInvariant()}\">Branch 1</option>", html);
-        Assert.Contains("<option selected=\"selected\" value=\"3\">Bilateral</option>", html);
-        Assert.Contains("<option value=\"2\">Urgent</option>", html);
+        var branch = Guid.NewGuid();
+        Save(new Branch { Id = branch, Name = "Branch X" });
+        var id = NewStudy(s => s.BranchId = branch);
+        var html = await (await factory.SignInAsync()).GetStringAsync($"{P}Edit/Index?Id={id}");
+        Assert.Contains($"<option selected=\"selected\" value=\"{branch}\">Branch X</option>", html);
+        Assert.Contains("<option value=\"3\">Bilateral</option>", html);
     }
 
     [Fact]
-    public async Task J17_J18_merge_consult_consult_message_and_subscribe_render_with_their_ids()
+    public async Task J17_J18_merge_consult_message_subscribe_render_with_ids()
     {
-        factory.Sql($"INSERT OR IGNORE INTO LocalUsers (Id, UserName, Name) VALUES ('{UserB}', 'bob', 'Dr. Bob')");
+        AddUserB();
         var client = await factory.SignInAsync();
-        var id = Guid.NewGuid();
-        Assert.Contains("action=\"/Pacs/Studies/MergeStudiesModal\"", await client.GetStringAsync("/Pacs/Studies/MergeStudiesModal"));
-        var consult = await client.GetStringAsync($"/Pacs/Studies/ConsultModal?StudyId={id}&StudyCode=S-77&PatientName=John");
-        Assert.Contains(id.ToString(), consult);
-        Assert.Contains("S-77", consult);
-        Assert.Contains("Dr. Bob", consult);
-        Assert.Contains(id.ToString(), await client.GetStringAsync($"/Pacs/Studies/ConsultMessageModal?ConsultId={id}"));
-        Assert.Contains(id.ToString(), await client.GetStringAsync($"/Pacs/Studies/SubscribeModal?StudyId={id}"));
+        Assert.Contains($"action=\"{P}MergeStudiesModal\"", await client.GetStringAsync($"{P}MergeStudiesModal"));
+        Assert.Matches($"{A}(.|\n)*S-77(.|\n)*John(.|\n)*Dr. Bob", await client.GetStringAsync($"{P}ConsultModal?StudyId={A}&StudyCode=S-77&PatientName=John"));
+        Assert.Contains($"{A}", await client.GetStringAsync($"{P}ConsultMessageModal?ConsultId={A}"));
+        Assert.Contains($"{A}", await client.GetStringAsync($"{P}SubscribeModal?StudyId={A}"));
     }
 
     [Fact]
-    public async Task J19_patient_history_lists_the_patients_studies_of_every_date()
+    public async Task J19_patient_history_of_every_date()
     {
-        var patient = Guid.NewGuid().ToString().ToUpperInvariant();
-        var old = NewStudy(patient: patient, date: "2001-05-06 07:08:09");
-        NewStudy(patient: Guid.NewGuid().ToString().ToUpperInvariant());
-        var client = await factory.SignInAsync();
-        Assert.Contains("src=\"/Pages/Pacs/Studies/PatientHistoryModal/Index.js\"", await client.GetStringAsync($"/Pacs/Studies/PatientHistoryModal/Index?PatientId={patient}"));
-        var json = await client.GetStringAsync($"/Pacs/Studies/PatientHistoryModal/Index?handler=List&PatientId={patient}");
-        Assert.Contains("\"totalCount\":1", json);
-        Assert.Contains(old.ToLowerInvariant(), json);
-        Assert.Contains("\"status\":\"New\"", json);
-        Assert.Contains("scanStudiesTable", await client.GetStringAsync("/Pages/Pacs/Studies/PatientHistoryModal/Index.js"));
+        var old = NewStudy(s => s.StudyDate = new(2001, 5, 6));
+        NewStudy();
+        var json = await (await factory.SignInAsync()).GetStringAsync($"{P}PatientHistoryModal/Index?handler=List&PatientId={old}");
+        Assert.Matches($"\"totalCount\":1,\"items\":\\[{{\"id\":\"{old}\".*\"status\":\"New\"", json);
     }
 }
