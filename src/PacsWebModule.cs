@@ -1,7 +1,9 @@
 using System.IO;
+using System.Net.Http;
 using AbpExt.BranchAuthority.Abstractions;
 using Melteria.Pacs.EntityFrameworkCore;
 using Melteria.Pacs.Web.Menus;
+using Melteria.Pacs.Web.Reporting.WopiSession;
 using Melteria.Pacs.Web.Pages.Shared.Components.DefaultDarkTheme;
 using Melteria.Pacs.Web.Pages.Shared.Components.DownloadStatus;
 using Melteria.Pacs.Web.Toolbars;
@@ -15,6 +17,7 @@ using Volo.Abp.AspNetCore.Mvc.UI.Bundling;
 using Volo.Abp.AspNetCore.Mvc.UI.LayoutHooks;
 using Volo.Abp.AspNetCore.Mvc.UI.Theme.Shared.Toolbars;
 using Volo.Abp.Modularity;
+using Volo.Abp.Settings;
 using Volo.Abp.UI.Navigation;
 
 namespace Melteria.Pacs.Web;
@@ -36,6 +39,7 @@ public class PacsWebModule : AbpModule
             .AddCookie(options => options.LoginPath = "/Account/Login");
         services.AddAuthorization();
         services.AddDbContext<PacsDbContext>(options => options.UseSqlite(configuration.GetConnectionString("Default")));
+        Configure<WopiSessionTokenOptions>(configuration.GetSection("WopiSessionToken"));
 
         Configure<AbpNavigationOptions>(options => options.MenuContributors.Add(new PacsMenuContributor()));
         Configure<AbpToolbarOptions>(options => options.Contributors.Add(new PacsToolbarContributor()));
@@ -74,6 +78,22 @@ public class PacsWebModule : AbpModule
         app.UseSession();
         app.UseAuthentication();
         app.UseAuthorization();
-        app.UseEndpoints(endpoints => endpoints.MapRazorPages());
+        app.UseEndpoints(endpoints =>
+        {
+            endpoints.MapRazorPages();
+            endpoints.MapGet("/api/Pacs/dicomengine/{**path}", ForwardToDicomEngineAsync).RequireAuthorization();
+        });
+    }
+
+    /// <summary>Passes a GET on to the PACS engine at Pacs.PacsEngineUrl and streams its answer back.</summary>
+    private static async Task ForwardToDicomEngineAsync(HttpContext context, string? path, IHttpClientFactory httpClientFactory, ISettingProvider settingProvider)
+    {
+        var engineUrl = await settingProvider.GetOrNullAsync("Pacs.PacsEngineUrl").ConfigureAwait(false);
+        using var client = httpClientFactory.CreateClient();
+        using var answer = await client.GetAsync(engineUrl.EnsureEndsWith('/') + path + context.Request.QueryString,
+            HttpCompletionOption.ResponseHeadersRead, context.RequestAborted).ConfigureAwait(false);
+        context.Response.StatusCode = (int)answer.StatusCode;
+        context.Response.ContentType = answer.Content.Headers.ContentType?.ToString();
+        await answer.Content.CopyToAsync(context.Response.Body, context.RequestAborted).ConfigureAwait(false);
     }
 }
