@@ -35,8 +35,6 @@ namespace Volo.Abp.Application.Dtos
         public int SkipCount { get; set; }
 
         public int MaxResultCount { get; set; } = 10;
-
-        public string? Sorting { get; set; }
     }
 }
 

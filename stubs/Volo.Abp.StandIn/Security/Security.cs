@@ -14,7 +14,6 @@ namespace Volo.Abp.Users
     {
         bool IsAuthenticated { get; }
         Guid? Id { get; }
-        string? UserName { get; }
     }
 
     public class CurrentUser(IHttpContextAccessor httpContextAccessor) : ICurrentUser
@@ -24,8 +23,6 @@ namespace Volo.Abp.Users
         public bool IsAuthenticated => Id.HasValue;
 
         public Guid? Id => Guid.TryParse(Principal?.FindFirst(ClaimTypes.NameIdentifier)?.Value, out var id) ? id : null;
-
-        public string? UserName => Principal?.FindFirst(ClaimTypes.Name)?.Value;
     }
 }
 
@@ -34,16 +31,12 @@ namespace Volo.Abp.MultiTenancy
     public interface ICurrentTenant
     {
         Guid? Id { get; }
-        string? Name { get; }
-        bool IsAvailable { get; }
     }
 
     /// <summary>This program serves the host only: there is never a current tenant.</summary>
     public class CurrentTenant : ICurrentTenant
     {
         public Guid? Id => null;
-        public string? Name => null;
-        public bool IsAvailable => Id.HasValue;
     }
 }
 
