@@ -55,8 +55,7 @@ namespace Melteria.Pacs.Web.Pages.AutoAssignPerformingPhysician.AddEdit
             // from the id.
             if (Id != Guid.Empty)
             {
-                var result = await AutoAssignPerformingPhysicianAppService.GetAsync(Id);
-                var autoAssignPerformingPhysician = result.IsFailed ? throw new EntityNotFoundException(result.Errors[0].Message) : result.Value;
+                var autoAssignPerformingPhysician = (await AutoAssignPerformingPhysicianAppService.GetAsync(Id)).Value;
                 // Copies each field, names included, into the update DTO so the select boxes can
                 // show the current choices by name without another lookup.
                 AutoAssignPerformingPhysician = new UpdateAutoAssignPerformingPhysicianDto

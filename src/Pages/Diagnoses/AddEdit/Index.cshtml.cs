@@ -28,7 +28,7 @@ namespace Melteria.Pacs.Web.Pages.Diagnoses.AddEdit
             if (Id != default)
             {
                 var result = await DiagnosisAppService.GetAsync(Id).ConfigureAwait(false);
-                var diagnosis = result.IsFailed ? throw new EntityNotFoundException(result.Errors[0].Message) : result.Value;
+                var diagnosis = result.Value;
                 Diagnosis = new UpdateDiagnosisDto
                 {
                     Id = this.Id,
