@@ -10,6 +10,7 @@ public static class PacsConsts
 public static class Configs
 {
     public const string DicomEngineAuthForwardingEnabled = "Pacs.DicomEngineAuthForwardingEnabled";
+    public const string EnforceBranchSwitch = "Pacs.EnforceBranchSwitch";
     public const string EnableDownloadAnonymized = "Pacs.EnableDownloadAnonymized";
     public const string WopiClientUrl = "Pacs.WopiClientUrl";
     public const string WopiHostUrl = "Pacs.WopiHostUrl";

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
+using AbpExt.BranchAuthority.Abstractions;
 using FluentResults;
 using Melteria.Pacs.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore;
@@ -17,7 +18,8 @@ public partial class StudyAppService(
     PacsDbContext dbContext,
     ICurrentUser currentUser,
     ISettingProvider settingProvider,
-    IHttpClientFactory httpClientFactory) : IStudyAppService, ITransientDependency
+    IHttpClientFactory httpClientFactory,
+    ICurrentAuthorityBranch currentAuthorityBranch) : IStudyAppService, ITransientDependency
 {
     public async Task<Result<StudyDto>> GetAsync(Guid id)
     {
@@ -41,6 +43,11 @@ public partial class StudyAppService(
     public async Task<List<string>> GetModalityListAsync()
     {
         return await dbContext.Studies.Select(x => x.Modality).Distinct().OrderBy(x => x).ToListAsync().ConfigureAwait(false);
+    }
+
+    public Task<Guid> GetUserDefaultBranch()
+    {
+        return Task.FromResult(currentAuthorityBranch.Id.Value);
     }
 
     /// <summary>Each filter that is set narrows the list; the date range applies unless IgnoreDateFilter is set.</summary>

@@ -1,4 +1,6 @@
 using System.Text.Json;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 using static Melteria.Pacs.Web.Tests.PacsWebFactory;
 
 namespace Melteria.Pacs.Web.Tests;
@@ -40,6 +42,11 @@ public class WorklistTests(PacsWebFactory factory) : IClassFixture<PacsWebFactor
         var client = await SignInAsync();
         var html = await client.GetStringAsync("/Pacs/Studies");
         Assert.Contains($"<option value=\"{Branch1.ToLowerInvariant()}\" selected=\"selected\">Branch 1</option>", html);
+        Assert.Contains("multiple=\"multiple\" disabled>", html);
+        var configuration = factory.Services.GetRequiredService<IConfiguration>();
+        configuration["Settings:Pacs.EnforceBranchSwitch"] = "false";
+        Assert.Contains("multiple=\"multiple\" >", await client.GetStringAsync("/Pacs/Studies"));
+        configuration["Settings:Pacs.EnforceBranchSwitch"] = null;
         Assert.DoesNotContain("Branch 3", html);
         Assert.Contains("<option value=\"CR\">CR</option>", html);
         Assert.Contains(">Delivered</option>", html);

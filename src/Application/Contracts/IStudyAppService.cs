@@ -18,6 +18,9 @@ public interface IStudyAppService
     /// <summary>The modalities that studies have.</summary>
     Task<List<string>> GetModalityListAsync();
 
+    /// <summary>The signed-in user's current authority branch.</summary>
+    Task<Guid> GetUserDefaultBranch();
+
     Task<Result> AssignToUserAsync(AssignToUserCommand command);
 
     Task<Result> ChangeListOfStudiesPriorityAsync(ChangeListOfStudiesPriorityCommand command);

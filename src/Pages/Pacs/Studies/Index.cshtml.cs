@@ -9,6 +9,7 @@ using Microsoft.AspNetCore.Mvc.TagHelpers;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Volo.Abp;
+using Volo.Abp.Settings;
 using Microsoft.AspNetCore.DataProtection;
 using System.Text.Json;
 
@@ -20,6 +21,8 @@ namespace Melteria.Pacs.Web.Pages.Pacs.Studies
         {
             HttpContext.Session.Remove("UserBranchRoles");
             await SetSearchCriteriaLists();
+            EnforceBranchSwitch = await SettingProvider.GetAsync(Configs.EnforceBranchSwitch, true);
+            DefaultBranch = await StudyAppService.GetUserDefaultBranch();
         }
 
         public async Task<JsonResult> OnGetListAsync(StudyListFilter filter)
