@@ -58,7 +58,7 @@ public class ReportingTests(ReportingFactory factory) : IClassFixture<ReportingF
     {
         var client = await factory.SignInAsync();
         var html = await client.GetStringAsync($"/Reporting/Editor/Index?Id={StudyId}&WopiAction=edit");
-        Assert.Contains($"action=\"http://127.0.0.1:9980/editor.html?WOPISrc=http%3A%2F%2F127.0.0.1%3A5000%2Fwopi%2Ffiles%2F{StudyId}&css_variables=", html);
+        Assert.Contains($"action=\"{factory.Settings["Settings:Pacs.WopiClientUrl"]}/editor.html?WOPISrc=http%3A%2F%2F127.0.0.1%3A5000%2Fwopi%2Ffiles%2F{StudyId}&css_variables=", html);
         var token = Validate(Regex.Match(html, "name=\"access_token\" value=\"([^\"]+)\"").Groups[1].Value);
         Assert.Equal(PacsWebFactory.AdminId, token.Subject, ignoreCase: true);
         Assert.Equal(StudyId, token.Payload["file_id"]);

@@ -14,7 +14,10 @@ public class ShellTests(PacsWebFactory factory) : IClassFixture<PacsWebFactory>
         var client = factory.Client();
         var wrong = await client.PostAsync("/Account/Login", await PacsWebFactory.FormAsync(client, "/Account/Login", ("UserName", "admin"), ("Password", "nope")));
         Assert.Contains("Invalid user name or password.", await wrong.Content.ReadAsStringAsync());
-        await factory.SignInAsync();
+        var reader = await factory.SignInAsync("reader", "reader123");
+        var denied = await reader.GetAsync("/Pacs/AuditLogs/Study/Index");
+        Assert.StartsWith("http://localhost/Account/AccessDenied", denied.Headers.Location!.ToString());
+        Assert.Contains("You are not allowed to open this page.", await reader.GetStringAsync(denied.Headers.Location));
     }
 
     [Fact]
