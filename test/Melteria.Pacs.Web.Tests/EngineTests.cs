@@ -79,14 +79,17 @@ public class EngineTests : IClassFixture<PacsWebFactory>, IClassFixture<OrthancF
     }
 
     [Fact]
-    public async Task J21_his_link_redirects_to_the_viewer_with_the_studies_uids_or_answers_404()
+    public async Task J21_his_link_checks_the_credentials_then_redirects_to_the_viewer_with_the_studies_uids_or_answers_404()
     {
         var client = factory.Client();
         var viewer = "http://127.0.0.1:8042/ohif/viewer?StudyInstanceUIDs=";
-        Assert.Equal(viewer + "1.2.826.0.1.1,1.2.826.0.1.2", (await client.GetAsync("/HIS/Index?PatientId=P-ENGINE")).Headers.Location!.ToString());
-        Assert.Equal(viewer + "1.2.826.0.1.2", (await client.GetAsync("/HIS/Index?AdmissionId=ACC-B")).Headers.Location!.ToString());
-        Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("/HIS/Index?PatientId=nobody")).StatusCode);
-        Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("/HIS/Index")).StatusCode);
+        const string user = "UserName=reader&Password=reader123";
+        Assert.Equal(viewer + "1.2.826.0.1.1,1.2.826.0.1.2", (await client.GetAsync("/HIS/Index?PatientId=P-ENGINE&" + user)).Headers.Location!.ToString());
+        Assert.Equal(viewer + "1.2.826.0.1.2", (await client.GetAsync("/HIS/Index?AdmissionId=ACC-B&" + user)).Headers.Location!.ToString());
+        Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("/HIS/Index?PatientId=nobody&" + user)).StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("/HIS/Index?" + user)).StatusCode);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await client.GetAsync("/HIS/Index?PatientId=P-ENGINE")).StatusCode);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await client.GetAsync("/HIS/Index?PatientId=P-ENGINE&UserName=reader&Password=wrong")).StatusCode);
     }
 
     [Fact]

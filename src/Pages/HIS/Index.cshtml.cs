@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
+using Microsoft.Extensions.Configuration;
+using Volo.Abp.Account.Pages.Account;
 
 namespace Melteria.Pacs.Web.Pages.HIS
 {
@@ -35,7 +37,11 @@ namespace Melteria.Pacs.Web.Pages.HIS
 
         public async Task<IActionResult> OnGetAsync()
         {
-           
+            if (ConfiguredUser.Find(LazyServiceProvider.LazyGetRequiredService<IConfiguration>(), UserName, Password) == null)
+            {
+                return Unauthorized();
+            }
+
             if (!string.IsNullOrEmpty(PatientId))
             {
                 var list = await StudyAppService.GetListAsync(new GetStudyListQuery { PatinetId = PatientId }).ConfigureAwait(false);
@@ -54,6 +60,10 @@ namespace Melteria.Pacs.Web.Pages.HIS
                     foreach (var item in list.Items)
                     {
                         var response = await client.GetAsync(pacsEngineBaseUrl.EnsureEndsWith('/') + "studies/" + item.DicomStudyId).ConfigureAwait(false);
+                        if (!response.IsSuccessStatusCode)
+                        {
+                            return NotFound();
+                        }
                         var responseBody = await response.Content.ReadFromJsonAsync<StudyDataFromOrthanc>().ConfigureAwait(false);
                         url += responseBody!.MainDicomTags.StudyInstanceUID + ",";
                     }
@@ -80,6 +90,10 @@ namespace Melteria.Pacs.Web.Pages.HIS
                     foreach (var item in list.Items)
                     {
                         var response = await client.GetAsync(pacsEngineBaseUrl.EnsureEndsWith('/') + "studies/" + item.DicomStudyId).ConfigureAwait(false);
+                        if (!response.IsSuccessStatusCode)
+                        {
+                            return NotFound();
+                        }
                         var responseBody = await response.Content.ReadFromJsonAsync<StudyDataFromOrthanc>().ConfigureAwait(false);
                         url += responseBody!.MainDicomTags.StudyInstanceUID + ",";
                     }

@@ -17,6 +17,10 @@ public class ConfiguredUser
     public string UserName { get; set; } = "";
     public string Password { get; set; } = "";
     public List<string> Permissions { get; set; } = new();
+
+    /// <summary>The configured user with this user name and password, or null.</summary>
+    public static ConfiguredUser? Find(IConfiguration configuration, string? userName, string? password) =>
+        configuration.GetSection("Users").Get<List<ConfiguredUser>>()?.FirstOrDefault(x => x.UserName == userName && x.Password == password);
 }
 
 [AllowAnonymous]
@@ -39,8 +43,7 @@ public class LoginModel(IConfiguration configuration) : PageModel
 
     public async Task<IActionResult> OnPostAsync()
     {
-        var user = configuration.GetSection("Users").Get<List<ConfiguredUser>>()?
-            .FirstOrDefault(x => x.UserName == UserName && x.Password == Password);
+        var user = ConfiguredUser.Find(configuration, UserName, Password);
         if (user == null)
         {
             Error = "Invalid user name or password.";
