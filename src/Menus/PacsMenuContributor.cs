@@ -152,7 +152,7 @@ public class PacsMenuContributor : IMenuContributor
                 $"Account/Manage?returnUrl={(context.GetHttpContext().Request.IsHttps ? "https://" : "http://")}{context.GetHttpContext().Request.Host.Value}",
                 icon: "fa fa-cog",
                 order: 1000,
-                elementId: "_blank").RequireAuthenticated());
+                target: "_blank").RequireAuthenticated());
 
         context.Menu.AddItem(
             new ApplicationMenuItem(

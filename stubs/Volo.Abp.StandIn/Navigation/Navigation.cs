@@ -60,7 +60,6 @@ public class ApplicationMenuItem(
     string? icon = null,
     int order = 1000,
     string? target = null,
-    string? elementId = null,
     string? requiredPermissionName = null) : IHasMenuItems
 {
     public string Name { get; } = name;
@@ -69,7 +68,6 @@ public class ApplicationMenuItem(
     public string? Icon { get; set; } = icon;
     public int Order { get; set; } = order;
     public string? Target { get; set; } = target;
-    public string? ElementId { get; set; } = elementId;
     public List<string> RequiredPermissions { get; } = requiredPermissionName == null ? [] : [requiredPermissionName];
     public bool RequiresAuthentication { get; private set; }
     public List<ApplicationMenuItem> Items { get; } = new();
