@@ -28,6 +28,10 @@ namespace Melteria.Pacs.Web.Pages.Diagnoses.AddEdit
             if (Id != default)
             {
                 var result = await DiagnosisAppService.GetAsync(Id).ConfigureAwait(false);
+                if (result.IsFailed)
+                {
+                    throw new EntityNotFoundException(result.Errors[0].Message);
+                }
                 var diagnosis = result.Value;
                 Diagnosis = new UpdateDiagnosisDto
                 {
