@@ -20,8 +20,7 @@ namespace Melteria.Pacs.Web.Pages.Dashboards
             var branchList = await BranchAppService.GetListAsync(new GetBranchesListQuery { MaxResultCount = 1000 }).ConfigureAwait(false);
             BranchList = branchList.Items;
 
-            var modalityList = await StudyAppService.GetModalityListAsync().ConfigureAwait(false);
-            ModalityList = modalityList;
+            ModalityList = await StudyAppService.GetModalityListAsync().ConfigureAwait(false);
         }
     }
 }

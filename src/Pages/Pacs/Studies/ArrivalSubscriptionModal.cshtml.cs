@@ -39,8 +39,7 @@ public class ArrivalSubscriptionModalModel : PacsPageModel
 		// returned.
 		BranchList = [.. branchesResult.Items.Where(x => userBranches.ContainsKey(x.Id))];
 
-		List<string> studyModalityList = await StudyAppService.GetModalityListAsync().ConfigureAwait(false);
-		ModalityList = studyModalityList;
+		ModalityList = await StudyAppService.GetModalityListAsync().ConfigureAwait(false);
 
 		// An empty Guid means a new subscription, so none is loaded.
 		if (Id != default)

@@ -33,8 +33,7 @@ public class IndexModel : PacsPageModel
         var branchesResult = await BranchAppService.GetListAsync(new GetBranchesListQuery { MaxResultCount = 1000 }).ConfigureAwait(false);
 		BranchList = branchesResult.Items;
 
-		List<string> studyModalityList = await StudyAppService.GetModalityListAsync().ConfigureAwait(false);
-        ModalityList = studyModalityList;
+		ModalityList = await StudyAppService.GetModalityListAsync().ConfigureAwait(false);
 
 		var localUsersResult = await LocalUserLookupAppService.GetLocalUsersSelectTwoListAsync().ConfigureAwait(false);
 		LocalUsers = localUsersResult.Value;

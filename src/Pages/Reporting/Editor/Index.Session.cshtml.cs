@@ -33,9 +33,7 @@ public partial class IndexModel(
     /// </summary>
     public async Task OnGetAsync()
     {
-        string token = await WopiSessionTokenProvider.GetAsync(HttpContextAccessor.HttpContext, Id).ConfigureAwait(false);
-
-        AccessToken = token;
+        AccessToken = await WopiSessionTokenProvider.GetAsync(HttpContextAccessor.HttpContext, Id).ConfigureAwait(false);
         // The TTL is fixed at 30 and does not follow the configured token lifetime.
         AccessTokenTTL = 30;
 

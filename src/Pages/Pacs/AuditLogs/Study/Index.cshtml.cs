@@ -25,8 +25,7 @@ namespace Melteria.Pacs.Web.Pages.Pacs.AuditLogs.Study
             var branchList = await BranchAppService.GetListAsync(new GetBranchesListQuery { MaxResultCount = 1000 }).ConfigureAwait(false);
             BranchList = branchList.Items;
 
-            var modalityList = await StudyAppService.GetModalityListAsync().ConfigureAwait(false);
-            ModalityList = modalityList;
+            ModalityList = await StudyAppService.GetModalityListAsync().ConfigureAwait(false);
 
             var userList = await LocalUserLookupAppService.GetLocalUsersSelectTwoListAsync().ConfigureAwait(false);
 

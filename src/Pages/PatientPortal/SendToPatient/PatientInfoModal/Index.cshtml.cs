@@ -48,11 +48,9 @@ public class IndexModel(IStudyAppService studyAppService) : PacsPageModel
 
         // The DICOM option starts checked only for users who are granted the permission to send
         // DICOM and reports.
-        bool dicomRequirementsEnabled = await AuthorizationService
+        patientInfoModel.Dicom = await AuthorizationService
             .IsGrantedAsync("Pacs.study.PatientPortal.CanSendDicomAndReports")
             .ConfigureAwait(false);
-
-        patientInfoModel.Dicom = dicomRequirementsEnabled;
         // Overriding DICOM eligibility always starts off.
         patientInfoModel.OverrideDicomEligibility = false;
 
