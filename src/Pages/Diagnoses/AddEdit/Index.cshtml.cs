@@ -18,9 +18,9 @@ namespace Melteria.Pacs.Web.Pages.Diagnoses.AddEdit
 
         private IDiagnosisAppService DiagnosisAppService { get; }
 
-        public IndexModel(IDiagnosisAppService findingAppService)
+        public IndexModel(IDiagnosisAppService diagnosisAppService)
         {
-            DiagnosisAppService = findingAppService;
+            DiagnosisAppService = diagnosisAppService;
         }
 
         public async Task OnGetAsync()

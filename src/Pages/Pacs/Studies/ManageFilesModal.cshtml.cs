@@ -52,14 +52,14 @@ public class ManageFilesModalModel : PacsPageModel
     /// </summary>
     public async Task<FileResult> OnGetDownloadFileAsync(string id, bool download)
     {
-        var file = await FilesAppService.GetListAsync(new GetFilesListDto
+        var files = await FilesAppService.GetListAsync(new GetFilesListDto
         {
             FilePath = id
         }).ConfigureAwait(false);
 
         // First throws when no file matches the path.
-        var removeFile = await FilesAppService.DownloadFile(file.Items.First().Id).ConfigureAwait(false);
+        var downloadedFile = await FilesAppService.DownloadFile(files.Items.First().Id).ConfigureAwait(false);
 
-        return File(removeFile.Item2, removeFile.Item1.ContentType, download ? removeFile.Item1.OriginalName : null);
+        return File(downloadedFile.Item2, downloadedFile.Item1.ContentType, download ? downloadedFile.Item1.OriginalName : null);
     }
 }

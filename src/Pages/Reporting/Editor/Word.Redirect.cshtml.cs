@@ -35,9 +35,9 @@ public partial class WordModel(
         var result = await WopiWebAppService.GetReportAsync(new WopiWebGetFileDto(Id, WopiAction)).ConfigureAwait(false);
 
         // Throws if the service returns no result or an Urlsrc that is not an absolute URI.
-        var parts = new Uri(result.Urlsrc);
+        var editorUri = new Uri(result.Urlsrc);
 
-        var query = System.Web.HttpUtility.ParseQueryString(parts.Query);
+        var query = System.Web.HttpUtility.ParseQueryString(editorUri.Query);
 
         // The WOPISrc query parameter holds the address of the file the word processor opens.
         var wopiSrc = query.Get("WOPISrc");
