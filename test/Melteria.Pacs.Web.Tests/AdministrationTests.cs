@@ -15,7 +15,7 @@ public class AdministrationTests(PacsWebFactory factory) : IClassFixture<PacsWeb
         """);
 
     [Fact]
-    public async Task J30_diagnoses_are_added_listed_and_renamed_and_a_missing_title_shows_the_form_again()
+    public async Task diagnoses_are_added_listed_and_renamed_and_a_missing_title_shows_the_form_again()
     {
         var client = await factory.SignInAsync();
         const string form = "/Diagnoses/AddEdit/Index";
@@ -40,7 +40,7 @@ public class AdministrationTests(PacsWebFactory factory) : IClassFixture<PacsWeb
     }
 
     [Fact]
-    public async Task J31_rules_are_added_found_by_the_filters_edited_and_deleted_only_with_the_delete_permission()
+    public async Task rules_are_added_found_by_the_filters_edited_and_deleted_only_with_the_delete_permission()
     {
         MasterData();
         var admin = await factory.SignInAsync();
@@ -76,7 +76,7 @@ public class AdministrationTests(PacsWebFactory factory) : IClassFixture<PacsWeb
     }
 
     [Fact]
-    public async Task J32_audit_log_pages_render_their_choices_and_ids()
+    public async Task audit_log_pages_render_their_choices_and_ids()
     {
         MasterData();
         var client = await factory.SignInAsync();
@@ -91,7 +91,7 @@ public class AdministrationTests(PacsWebFactory factory) : IClassFixture<PacsWeb
     }
 
     [Fact]
-    public async Task J33_dashboards_render_their_branch_and_modality_choices()
+    public async Task dashboards_render_their_branch_and_modality_choices()
     {
         MasterData();
         factory.Sql("""
@@ -106,7 +106,7 @@ public class AdministrationTests(PacsWebFactory factory) : IClassFixture<PacsWeb
     }
 
     [Fact]
-    public async Task J35_preferences_show_the_settings_as_ticked_or_not()
+    public async Task preferences_show_the_settings_as_ticked_or_not()
     {
         using var preferences = new PacsWebFactory();
         preferences.Settings["Settings:Pacs.StopNotifications"] = "true";

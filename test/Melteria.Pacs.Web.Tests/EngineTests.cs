@@ -79,7 +79,7 @@ public class EngineTests : IClassFixture<PacsWebFactory>, IClassFixture<OrthancF
     }
 
     [Fact]
-    public async Task J21_his_link_checks_the_credentials_then_redirects_to_the_viewer_with_the_studies_uids_or_answers_404()
+    public async Task his_link_checks_the_credentials_then_redirects_to_the_viewer_with_the_studies_uids_or_answers_404()
     {
         var client = factory.Client();
         var viewer = "http://127.0.0.1:8042/ohif/viewer?StudyInstanceUIDs=";
@@ -93,7 +93,7 @@ public class EngineTests : IClassFixture<PacsWebFactory>, IClassFixture<OrthancF
     }
 
     [Fact]
-    public async Task J22_series_selector_lists_the_series_and_its_post_returns_the_ticked_ones()
+    public async Task series_selector_lists_the_series_and_its_post_returns_the_ticked_ones()
     {
         var client = await factory.SignInAsync();
         var url = "/Pacs/Downloads/SeriesSelectorModal?DicomStudyId=" + engine.StudyA;
@@ -108,7 +108,7 @@ public class EngineTests : IClassFixture<PacsWebFactory>, IClassFixture<OrthancF
     }
 
     [Fact]
-    public async Task J22_proxy_streams_the_engines_answers_to_signed_in_users()
+    public async Task proxy_streams_the_engines_answers_to_signed_in_users()
     {
         var client = await factory.SignInAsync();
         var archive = await client.GetAsync($"/api/Pacs/dicomengine/series/{engine.SeriesA1}/archive");
@@ -120,7 +120,7 @@ public class EngineTests : IClassFixture<PacsWebFactory>, IClassFixture<OrthancF
     }
 
     [Fact]
-    public async Task J16_split_modal_shows_one_new_study_per_series_or_why_not()
+    public async Task split_modal_shows_one_new_study_per_series_or_why_not()
     {
         var client = await factory.SignInAsync();
         var plan = await client.GetStringAsync("/Pacs/Studies/SplitStudyModal?StudyId=" + IdA);

@@ -50,7 +50,7 @@ public class FilesTests : IClassFixture<PacsWebFactory>
     }
 
     [Fact]
-    public async Task J15_one_upload_is_attached_to_every_listed_study()
+    public async Task one_upload_is_attached_to_every_listed_study()
     {
         var client = await UploadToBothStudiesAsync("note.txt");
         foreach (var study in new[] { Study1, Study2 })
@@ -60,7 +60,7 @@ public class FilesTests : IClassFixture<PacsWebFactory>
     }
 
     [Fact]
-    public async Task J14_study_files_show_upload_time_and_open_inline_or_as_attachment()
+    public async Task study_files_show_upload_time_and_open_inline_or_as_attachment()
     {
         var client = await UploadToBothStudiesAsync("lab result.pdf");
         var html = await client.GetStringAsync($"/Pacs/Studies/ManageFilesModal?StudyId={Study2}");
@@ -78,7 +78,7 @@ public class FilesTests : IClassFixture<PacsWebFactory>
     }
 
     [Fact]
-    public async Task J28_tenant_templates_go_into_the_named_folder_and_an_empty_name_writes_nothing()
+    public async Task tenant_templates_go_into_the_named_folder_and_an_empty_name_writes_nothing()
     {
         var client = await factory.SignInAsync();
         var basePath = Path.Combine(templates, "host");
@@ -94,7 +94,7 @@ public class FilesTests : IClassFixture<PacsWebFactory>
     }
 
     [Fact]
-    public async Task J29_user_templates_land_under_the_users_folder()
+    public async Task user_templates_land_under_the_users_folder()
     {
         var client = await factory.SignInAsync();
         var userPath = Path.Combine(templates, "host", PacsWebFactory.AdminId.ToLowerInvariant());

@@ -54,7 +54,7 @@ public class ReportingTests(ReportingFactory factory) : IClassFixture<ReportingF
     }
 
     [Fact]
-    public async Task J23_editor_page_holds_the_token_and_posts_to_the_editor_with_the_file_address()
+    public async Task editor_page_holds_the_token_and_posts_to_the_editor_with_the_file_address()
     {
         var client = await factory.SignInAsync();
         var html = await client.GetStringAsync($"/Reporting/Editor/Index?Id={StudyId}&WopiAction=edit");
@@ -69,7 +69,7 @@ public class ReportingTests(ReportingFactory factory) : IClassFixture<ReportingF
     }
 
     [Fact]
-    public async Task J24_word_link_redirects_to_the_desktop_scheme_with_file_address_and_token()
+    public async Task word_link_redirects_to_the_desktop_scheme_with_file_address_and_token()
     {
         var response = await (await factory.SignInAsync()).GetAsync($"/Reporting/Editor/Word?Id={StudyId}&WopiAction=edit");
         Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
@@ -79,7 +79,7 @@ public class ReportingTests(ReportingFactory factory) : IClassFixture<ReportingF
     }
 
     [Fact]
-    public async Task J25_versions_modal_lists_versions_without_NoReport()
+    public async Task versions_modal_lists_versions_without_NoReport()
     {
         factory.Sql("""
             INSERT INTO StudyReports (Id, DicomStudyId, DicomPatientId) VALUES ('7C000000-0000-0000-0000-000000000001', '1.2.3', 'P1');
@@ -98,7 +98,7 @@ public class ReportingTests(ReportingFactory factory) : IClassFixture<ReportingF
     }
 
     [Fact]
-    public async Task J26_templates_modal_renders()
+    public async Task templates_modal_renders()
     {
         var html = await (await factory.SignInAsync()).GetStringAsync("/Reporting/Templates/ViewTemplatesModal");
         Assert.Contains("<div class=\"modal fade\"", html);
@@ -106,7 +106,7 @@ public class ReportingTests(ReportingFactory factory) : IClassFixture<ReportingF
     }
 
     [Fact]
-    public async Task J27_tokens_validate_under_Apply_which_keeps_what_was_there_and_refuses_other_keys_and_lapsed_tokens()
+    public async Task tokens_validate_under_Apply_which_keeps_what_was_there_and_refuses_other_keys_and_lapsed_tokens()
     {
         var options = new WopiSessionTokenOptions { SigningKey = new string('k', 32) };
         var user = new ClaimsIdentity([new(ClaimTypes.NameIdentifier, PacsWebFactory.AdminId), new(ClaimTypes.Name, "admin")], "test");

@@ -5,7 +5,7 @@ namespace Melteria.Pacs.Web.Tests;
 public class ShellTests(PacsWebFactory factory) : IClassFixture<PacsWebFactory>
 {
     [Fact]
-    public async Task J1_pages_send_to_sign_in_and_the_users_of_the_settings_sign_in()
+    public async Task pages_send_to_sign_in_and_the_users_of_the_settings_sign_in()
     {
         var response = await factory.Client().GetAsync("/Pacs/Studies");
         Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
@@ -21,7 +21,7 @@ public class ShellTests(PacsWebFactory factory) : IClassFixture<PacsWebFactory>
     }
 
     [Fact]
-    public async Task J2_menus_follow_permissions_and_sign_in()
+    public async Task menus_follow_permissions_and_sign_in()
     {
         var admin = await (await factory.SignInAsync()).GetStringAsync("/Account/Manage");
         Assert.Contains("href=\"/Pacs/Studies\"", admin);
@@ -42,7 +42,7 @@ public class ShellTests(PacsWebFactory factory) : IClassFixture<PacsWebFactory>
     }
 
     [Fact]
-    public async Task J2_engine_link_only_while_the_engine_address_is_set()
+    public async Task engine_link_only_while_the_engine_address_is_set()
     {
         using var noEngine = new PacsWebFactory();
         noEngine.Settings["Settings:Pacs.PacsEngineUrl"] = " ";
@@ -52,7 +52,7 @@ public class ShellTests(PacsWebFactory factory) : IClassFixture<PacsWebFactory>
     }
 
     [Fact]
-    public async Task J3_layout_carries_theme_script_download_panel_icon_bell_and_permissions()
+    public async Task layout_carries_theme_script_download_panel_icon_bell_and_permissions()
     {
         var html = await (await factory.SignInAsync("reader", "reader123")).GetStringAsync("/Account/Manage");
         Assert.Contains("'templateCustomizer-' + el.getAttribute('data-template') + '--Style'", html);
@@ -67,7 +67,7 @@ public class ShellTests(PacsWebFactory factory) : IClassFixture<PacsWebFactory>
     }
 
     [Fact]
-    public async Task J4_pacs_root_redirects_to_the_studies_list()
+    public async Task pacs_root_redirects_to_the_studies_list()
     {
         var response = await (await factory.SignInAsync()).GetAsync("/Pacs");
         Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);

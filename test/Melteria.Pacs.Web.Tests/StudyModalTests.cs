@@ -43,7 +43,7 @@ public class StudyModalTests(PacsWebFactory factory) : IClassFixture<PacsWebFact
     }
 
     [Fact]
-    public async Task J6_ai_result_and_unknown_study()
+    public async Task ai_result_and_unknown_study()
     {
         var id = NewStudy(s => (s.AIResult, s.AIResultData, s.AICriticalityReport) = (AiResultEnum.Critical, "nodule 4mm", "call now"));
         var client = await factory.SignInAsync();
@@ -52,7 +52,7 @@ public class StudyModalTests(PacsWebFactory factory) : IClassFixture<PacsWebFact
     }
 
     [Fact]
-    public async Task J7_note_shown_replaced_unknown_not_found()
+    public async Task note_shown_replaced_unknown_not_found()
     {
         var id = NewStudy(s => s.StudyNote = "old note");
         var client = await factory.SignInAsync();
@@ -63,7 +63,7 @@ public class StudyModalTests(PacsWebFactory factory) : IClassFixture<PacsWebFact
     }
 
     [Fact]
-    public async Task J8_suspend_stores_flags_and_comment()
+    public async Task suspend_stores_flags_and_comment()
     {
         var id = NewStudy();
         var client = await factory.SignInAsync();
@@ -75,7 +75,7 @@ public class StudyModalTests(PacsWebFactory factory) : IClassFixture<PacsWebFact
     }
 
     [Fact]
-    public async Task J9_suspend_details_from_json_or_all_false()
+    public async Task suspend_details_from_json_or_all_false()
     {
         var client = await factory.SignInAsync();
         var html = await client.GetStringAsync($"{P}SuspendDetailsModal?SuspendedData=" + Uri.EscapeDataString("{\"missingOldScans\":true,\"Comment\":\"ask ward\"}"));
@@ -84,7 +84,7 @@ public class StudyModalTests(PacsWebFactory factory) : IClassFixture<PacsWebFact
     }
 
     [Fact]
-    public async Task J10_assign_sets_keeps_clears_on_all_studies_unknown_fails_all()
+    public async Task assign_sets_keeps_clears_on_all_studies_unknown_fails_all()
     {
         AddUserB();
         var one = NewStudy(s => (s.FirstAssignedId, s.SecondAssignedId, s.ThirdAssignedId) = (A, A, A));
@@ -102,7 +102,7 @@ public class StudyModalTests(PacsWebFactory factory) : IClassFixture<PacsWebFact
     private string Slots(Guid id) => Load(id) is var s ? $"{s.FirstAssignedId},{s.SecondAssignedId},{s.ThirdAssignedId}" : "";
 
     [Fact]
-    public async Task J11_priority_set_on_every_listed_study()
+    public async Task priority_set_on_every_listed_study()
     {
         Guid one = NewStudy(), two = NewStudy();
         var client = await factory.SignInAsync();
@@ -111,7 +111,7 @@ public class StudyModalTests(PacsWebFactory factory) : IClassFixture<PacsWebFact
     }
 
     [Fact]
-    public async Task J12_diagnoses_replaced_and_shown()
+    public async Task diagnoses_replaced_and_shown()
     {
         var d = new[] { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() }.Order().ToArray();
         Save(d.Select((x, i) => new Diagnosis { Id = x, Title = $"Diag {i}" }).ToArray());
@@ -125,7 +125,7 @@ public class StudyModalTests(PacsWebFactory factory) : IClassFixture<PacsWebFact
     }
 
     [Fact]
-    public async Task J13_edit_shows_the_study_and_its_choices()
+    public async Task edit_shows_the_study_and_its_choices()
     {
         var branch = Guid.NewGuid();
         Save(new Branch { Id = branch, Name = "Branch X" });
@@ -136,7 +136,7 @@ public class StudyModalTests(PacsWebFactory factory) : IClassFixture<PacsWebFact
     }
 
     [Fact]
-    public async Task J17_J18_merge_consult_message_subscribe_render_with_ids()
+    public async Task merge_consult_message_subscribe_render_with_ids()
     {
         AddUserB();
         var client = await factory.SignInAsync();
@@ -147,7 +147,7 @@ public class StudyModalTests(PacsWebFactory factory) : IClassFixture<PacsWebFact
     }
 
     [Fact]
-    public async Task J19_patient_history_of_every_date()
+    public async Task patient_history_of_every_date()
     {
         var old = NewStudy(s => s.StudyDate = new(2001, 5, 6));
         NewStudy();

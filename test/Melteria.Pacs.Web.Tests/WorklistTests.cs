@@ -37,7 +37,7 @@ public class WorklistTests(PacsWebFactory factory) : IClassFixture<PacsWebFactor
     }
 
     [Fact]
-    public async Task J5_worklist_offers_the_users_choices_and_lists_studies()
+    public async Task worklist_offers_the_users_choices_and_lists_studies()
     {
         var client = await SignInAsync();
         var html = await client.GetStringAsync("/Pacs/Studies");
@@ -96,7 +96,7 @@ public class WorklistTests(PacsWebFactory factory) : IClassFixture<PacsWebFactor
         ("modality=CT&suspended=true", ""));
 
     [Fact]
-    public async Task J20_arrival_subscriptions_are_the_users_own()
+    public async Task arrival_subscriptions_are_the_users_own()
     {
         var client = await SignInAsync();
         var list = await client.GetStringAsync("/Pacs/Studies/ArrivalSubscriptions");
@@ -112,7 +112,7 @@ public class WorklistTests(PacsWebFactory factory) : IClassFixture<PacsWebFactor
     }
 
     [Fact]
-    public async Task J34_send_to_patient_lists_studies_and_its_modal_prefills_and_validates()
+    public async Task send_to_patient_lists_studies_and_its_modal_prefills_and_validates()
     {
         var client = await SignInAsync();
         Assert.Contains("/Pages/PatientPortal/SendToPatient/Index.js", await client.GetStringAsync("/PatientPortal/SendToPatient/Index"));

@@ -1,4 +1,4 @@
-// Stand-in for the authorization server's account pages (DESIGN §3.2): cookie sign-in of the users
+// Stand-in for the authorization server's account pages: cookie sign-in of the users
 // listed in configuration under "Users" (Id, UserName, Password, Permissions).
 using System.Security.Claims;
 using Microsoft.AspNetCore.Authentication;
